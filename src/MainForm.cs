@@ -15,6 +15,7 @@ namespace Prop128ShowBuilder
         public MainForm()
         {
             Text = "Prop 128 Show Builder";
+            Width = 760;
 
             showList.View = View.Details;
             showList.FullRowSelect = true;
@@ -87,11 +88,15 @@ namespace Prop128ShowBuilder
                 return;
             }
 
+            ListView.ListViewItemCollection rows = fileManipulator.OpenShowFile(showFile);
             showList.Items.Clear();
-            // the returned items belong to another ListView
-            foreach (ListViewItem lvi in fileManipulator.OpenShowFile(showFile))
+            // the returned items belong to another ListView; under Mono a clone draws its
+            // subitems in the wrong place, so each item is moved instead
+            while (rows.Count > 0)
             {
-                showList.Items.Add((ListViewItem)lvi.Clone());
+                ListViewItem lvi = rows[0];
+                rows.RemoveAt(0);
+                showList.Items.Add(lvi);
             }
         }
 
