@@ -151,16 +151,16 @@ namespace Prop128ShowBuilder
 
                         // Pause length comes from column 4 and is zero-padded to four digits, e.g.
                         // 25 becomes "0025". int.Parse throws if the text is not a whole number.
-                        int temp = int.Parse(lsc[4].Text);
-                        if (temp < 1000)
+                        int pauseSeconds = int.Parse(lsc[4].Text);
+                        if (pauseSeconds < 1000)
                         {
                             sw.Write("0");
                         }
-                        if (temp < 100)
+                        if (pauseSeconds < 100)
                         {
                             sw.Write("0");
                         }
-                        if (temp < 10)
+                        if (pauseSeconds < 10)
                         {
                             sw.Write("0");
                         }
@@ -177,8 +177,8 @@ namespace Prop128ShowBuilder
         #region Open Show File
         public ListView.ListViewItemCollection OpenShowFile(string fileName)
         {
-            ListView tempName = new ListView();
-            string[] ss = new string[7];
+            ListView showList = new ListView();
+            string[] rowTexts = new string[7];
             // Open the file to read from. 
             using (StreamReader sr = File.OpenText(fileName))
             {
@@ -191,7 +191,7 @@ namespace Prop128ShowBuilder
                         "\rThis is not a valid Prop 128 Show File", "Prop 128 Show Builder Error",
                         MessageBoxButtons.OK, MessageBoxIcon.Stop);
 
-                    return tempName.Items;
+                    return showList.Items;
                 }
 
                 // The row count written by SaveShow. Malformed text makes int.Parse throw.
@@ -201,17 +201,17 @@ namespace Prop128ShowBuilder
                 {
                     for (int j = 0; j < 7; j++)
                     {
-                        ss[j] = sr.ReadLine();
+                        rowTexts[j] = sr.ReadLine();
                     }
 
-                    ListViewItem lvi = new ListViewItem(ss);
-                    tempName.Items.Add(lvi);
+                    ListViewItem lvi = new ListViewItem(rowTexts);
+                    showList.Items.Add(lvi);
                 }
 
                 sr.Close();
             }
 
-            return tempName.Items;
+            return showList.Items;
         }
         #endregion
 
